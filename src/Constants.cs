@@ -1,0 +1,21 @@
+/*
+ * Shared scene names and path, audio mixer parameter names, the winner placeholder for custom
+ * commands, and restart delay, registration time and test participant count.
+ */
+using UnityEngine;
+
+public class Constants : MonoBehaviour
+{
+	public const string SCENE_PATH = "Assets/_Game/Scenes/";
+	public const string SCENE_MENU = "_Start";
+	public const string SCENE_GAME = "_Game";
+	
+	public const string SfxGrouptVolumeParamer = "SfxVolume";
+	public const string MusicGrouptVolumeParamer= "MusicVolume";
+	public const string CustomCommandWinnerPlaceHolder = "{winner}";
+	
+	public const int GAME_RESTART_DELAY = 10;
+	public const int REGISTRATION_TIME = 30;
+	public const int TEST_PARTICIPANTS_NUMBER = 25;
+
+}
