@@ -9,6 +9,10 @@ public class TwitchBot {
 
     public class CommandEvent : UnityEvent<User, string, List<string>> { }
 
+    // The chat server's host and port are settings, so that a run can point the bot elsewhere.
+    public const string ChatServerHostPref = "chatServerHost";
+    public const string ChatServerPortPref = "chatServerPort";
+
     public UnityEvent OnReady = new UnityEvent();
     public CommandEvent OnCommand = new CommandEvent(); // user, command, args
     public MessageEvent OnMessage = new MessageEvent();
@@ -23,7 +27,7 @@ public class TwitchBot {
     public Dictionary<string, Action<User, List<string>>> commands = new Dictionary<string, Action<User, List<string>>>();
 
     public TwitchBot(string username, string oauth, string channel) {
-        this.irc = new IRCClient("irc.twitch.tv", 6667, username, oauth);
+        this.irc = new IRCClient(PlayerPrefs.GetString(ChatServerHostPref, "irc.twitch.tv"), PlayerPrefs.GetInt(ChatServerPortPref, 6667), username, oauth);
         this.channel = channel;
 
         bool onReadySent = false;
