@@ -1,6 +1,7 @@
 /*
  * Shared scene names and path, audio mixer parameter names, the winner placeholder for custom
- * commands, and restart delay, registration time and test participant count.
+ * commands, and restart delay, registration time, test participant count and the most players
+ * in one tournament group.
  */
 using UnityEngine;
 
@@ -17,5 +18,6 @@ public class Constants : MonoBehaviour
 	public const int GAME_RESTART_DELAY = 10;
 	public const int REGISTRATION_TIME = 30;
 	public const int TEST_PARTICIPANTS_NUMBER = 25;
+	public const int MAX_GROUP_SIZE = 10;
 
 }
