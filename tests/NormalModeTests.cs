@@ -1,0 +1,36 @@
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+public class NormalModeTests
+{
+    [Fact]
+    public void AWholeRoundIsPlayedRewardedAndTheNextRoundOpens()
+    {
+        using (var rig = new Rig(advertisement: "Follow the channel!"))
+        {
+            var alice = rig.Viewer("alice");
+            var bob = rig.Viewer("bob");
+            var carol = rig.Viewer("carol");
+            rig.StartGame("--set", "CustomCommandInput=!points {winner} 5", "--set", @"WhisperMessagesInput=first\nsecond");
+            Assert.True(rig.Until(() => alice.Heard("Registration is now open")));
+            foreach (var viewer in new[] { alice, bob, carol }) viewer.Say("!dance");
+            Assert.True(rig.Until(() => rig.Screen.Contains("[screen] NameTag: carol")));
+            Assert.Contains("[screen] MidText: 31", rig.Screen);
+            Assert.True(rig.Until(() => rig.Screen.Contains(" WINS!"), 60000, 0));
+            string winner = Regex.Match(rig.Screen, @"MidText: (\w+) WINS!").Groups[1].Value;
+            Assert.True(rig.Until(() => alice.Heard("!points " + winner + " 5") && alice.Heard("Follow the channel!")));
+            var winnerViewer = new[] { alice, bob, carol }.First(v => v.Heard("001 " + winner));
+            Assert.True(rig.Until(() => winnerViewer.Heard("WHISPER " + winner + " :first")));
+            Assert.Equal("second\n", PlayerPrefs.GetString("whisperCommands").Replace("\r", ""));
+            var scores = File.ReadAllText(Application.persistentDataPath + "/highscores.json", System.Text.Encoding.Unicode);
+            Assert.Contains("\"" + winner + "\":{\"user\"", scores);
+            Assert.Equal(3, Regex.Matches(scores, "\"plays\":1").Count);
+            Assert.True(rig.Until(() => alice.Count("Registration is now open") == 2, 2000));
+            bob.Say("!top10");
+            Assert.True(rig.Until(() => bob.Heard("Top 10: 1. " + winner + " (1 wins), ")));
+        }
+    }
+}
