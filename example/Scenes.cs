@@ -171,7 +171,9 @@ public static class Scenes
     {
         var root = Engine.Prefab("Player");
         root.layer = LayerMask.NameToLayer("Player");
-        root.AddComponent<Rigidbody>().drag = 3;
+        var body = root.AddComponent<Rigidbody>();
+        body.mass = 3;
+        body.drag = 2;
         var damage = root.AddComponent<SphereCollider>();
         damage.radius = 0.6f;
         root.AddComponent<AudioSource>();

@@ -48,7 +48,7 @@ public class Stage : MonoBehaviour
         {
             Rigidbody body = player.GetComponent<Rigidbody>();
             if (!player.isDead && body != null)
-                body.AddForce((centre - player.transform.position).normalized * player.speed);
+                body.AddForce((centre - player.transform.position).normalized * player.speed * body.mass);
         }
     }
 }

@@ -42,7 +42,8 @@ public class TournamentStateMachine
         bool maxpPlayersReached = false;
         if (config.MaxPlayers > 2)
         {
-            maxpPlayersReached = RegisteredPlayers >= config.MaxPlayers;
+            // Asked before the joining player is counted, so that player counts too.
+            maxpPlayersReached = RegisteredPlayers + 1 >= config.MaxPlayers;
         }
         return maxpPlayersReached;
     }

@@ -16,6 +16,7 @@ public sealed class Rig : IDisposable
     public readonly ChatServer Chat;
     public readonly WebService Web;
     readonly StringWriter screen = new StringWriter();
+    readonly TextWriter screenWriter;
     readonly TextWriter console = Console.Out;
     readonly List<Viewer> viewers = new List<Viewer>();
 
@@ -31,10 +32,11 @@ public sealed class Rig : IDisposable
         WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + Web.Port);
         PlayerPrefs.SetString(TwitchBot.ChatServerHostPref, "127.0.0.1");
         PlayerPrefs.SetInt(TwitchBot.ChatServerPortPref, Chat.Port);
-        Console.SetOut(TextWriter.Synchronized(screen));
+        screenWriter = TextWriter.Synchronized(screen);
+        Console.SetOut(screenWriter);
     }
 
-    public string Screen { get { return screen.ToString(); } }
+    public string Screen { get { lock (screenWriter) return screen.ToString(); } }
 
     public Viewer Viewer(string nick)
     {
@@ -49,10 +51,11 @@ public sealed class Rig : IDisposable
         Program.Start(new[] { "--chat", "127.0.0.1:" + Chat.Port }.Concat(args).ToArray());
     }
 
-    /// <summary>Runs frames until done; each frame waits a millisecond so that the chat's lines can arrive.</summary>
+    /// <summary>Runs frames until done (asked every tenth frame); sleepMs lets the chat's lines arrive.</summary>
     public bool Until(Func<bool> done, int frames = 6000, int sleepMs = 1)
     {
-        return Engine.RunUntil(done, frames, sleepMs);
+        int frame = 0;
+        return Engine.RunUntil(() => frame++ % 10 == 0 && done(), frames, sleepMs) || done();
     }
 
     public void Dispose()

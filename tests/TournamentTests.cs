@@ -1,0 +1,31 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+public class TournamentTests
+{
+    [Fact]
+    public void TwoGroupsPlayThenTheFinalAndTheWinnerIsRewarded()
+    {
+        using (var rig = new Rig())
+        {
+            var viewers = Enumerable.Range(0, 12).Select(i => rig.Viewer("fan" + i)).ToArray();
+            rig.StartGame("--mode", "Tournament", "--set", "CustomCommandInput=!points {winner} 5", "--set", "WhisperMessagesInput=prize");
+            Assert.True(rig.Until(() => viewers[0].Heard("Registration is now open")));
+            foreach (var viewer in viewers) viewer.Say("!dance");
+            Assert.True(rig.Until(() => Regex.Matches(rig.Screen, ": !dance").Count == 12 && rig.Screen.Contains("MidText: 59")));
+            Assert.True(rig.Until(() => rig.Screen.Contains("WINS THE TOURNAMENT!"), 100000, 0));
+            string screen = rig.Screen;
+            int second = screen.IndexOf("GRÖÜP 2 of 2"), final = screen.IndexOf("FINÄLE");
+            var parts = new[] { screen.Substring(0, second), screen.Substring(second, final - second), screen.Substring(final) };
+            Assert.Equal(new[] { 6, 6, 2 }, parts.Select(p => Regex.Matches(p, @"NameTag: fan\d+").Count));
+            var wins = Regex.Matches(rig.Screen, @"MidText: (\w+) WINS!").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
+            Assert.Equal(3, wins.Count);
+            Assert.Contains(wins[2], wins.Take(2));
+            Assert.True(rig.Until(() => viewers[0].Heard("!points " + wins[2] + " 5")));
+            Assert.True(rig.Until(() => viewers.Any(v => v.Heard("WHISPER " + wins[2] + " :prize"))));
+            Assert.True(rig.Until(() => viewers[0].Count("Registration is now open") == 2, 3000));
+        }
+    }
+}
