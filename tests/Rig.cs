@@ -20,14 +20,14 @@ public sealed class Rig : IDisposable
     readonly TextWriter console = Console.Out;
     readonly List<Viewer> viewers = new List<Viewer>();
 
-    public Rig(string[] tokens = null, string[] mods = null, string[] subs = null, string advertisement = "")
+    public Rig(string[] tokens = null, string[] mods = null, string[] subs = null, string advertisement = "", string images = null)
     {
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "kotp-" + Guid.NewGuid()));
         Engine.Reset();
         UnityEngine.Random.InitState(7);
         Chat = new ChatServer(0, tokens ?? new string[0], mods ?? new string[0], subs ?? new string[0]);
         Chat.Start();
-        Web = new WebService(0, new Dictionary<string, string> { { "example_channel", advertisement } }, null);
+        Web = new WebService(0, new Dictionary<string, string> { { "example_channel", advertisement } }, images);
         Web.Start();
         WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + Web.Port);
         PlayerPrefs.SetString(TwitchBot.ChatServerHostPref, "127.0.0.1");
@@ -46,9 +46,11 @@ public sealed class Rig : IDisposable
     }
 
     /// <summary>Starts the game from the start screen as the example does, with these extra arguments.</summary>
-    public void StartGame(params string[] args)
+    public GameManager StartGame(params string[] args)
     {
         Program.Start(new[] { "--chat", "127.0.0.1:" + Chat.Port }.Concat(args).ToArray());
+        Engine.Frame();
+        return UnityEngine.Object.FindObjectOfType<GameManager>();
     }
 
     /// <summary>Runs frames until done (asked every tenth frame); sleepMs lets the chat's lines arrive.</summary>
