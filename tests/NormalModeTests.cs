@@ -33,4 +33,40 @@ public class NormalModeTests
             Assert.True(rig.Until(() => bob.Heard("Top 10: 1. " + winner + " (1 wins), ")));
         }
     }
+
+    [Fact]
+    public void ARepeatedSignUpCountsOnceAndBottlesWaitForTheGameAndTheCooldown()
+    {
+        using (var rig = new Rig())
+        {
+            var alice = rig.Viewer("alice");
+            var bob = rig.Viewer("bob");
+            var manager = rig.StartGame("--set", "BottleCoolDownSlider=500");
+            var config = Object.FindObjectOfType<ConfigHolder>().config;
+            var thrown = typeof(Game).GetField("thrownBottles", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            System.Func<int> bottles = () => (int)thrown.GetValue(Object.FindObjectOfType<Game>());
+            Assert.True(rig.Until(() => alice.Heard("Registration is now open")));
+            alice.Say("!dance");
+            alice.Say("!dance");
+            Assert.True(rig.Until(() => config.PlayerList.Count == 1));
+            Assert.False(rig.Until(() => config.PlayerList.Count > 1, 200));
+            manager.ChatCommandThrowBottle();
+            Assert.Equal(0, bottles());
+            bob.Say("!dance");
+            Assert.True(rig.Until(() => rig.Screen.Contains("NameTag: bob")));
+            Engine.RunUntil(() => false, 20);
+            int before = bottles();
+            manager.ChatCommandThrowBottle();
+            manager.ChatCommandThrowBottle();
+            Assert.Equal(before + 1, bottles());
+            Engine.RunUntil(() => false, 20);
+            before = bottles();
+            manager.ChatCommandThrowBottle();
+            Assert.Equal(before, bottles());
+            Engine.RunUntil(() => false, 15);
+            before = bottles();
+            manager.ChatCommandThrowBottle();
+            Assert.Equal(before + 1, bottles());
+        }
+    }
 }
