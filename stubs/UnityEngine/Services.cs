@@ -9,7 +9,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Reflection;
-using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -134,12 +133,12 @@ namespace UnityEngine
         public WWW(string url)
         {
             this.url = url;
-            Task.Run(() =>
+            new System.Threading.Thread(() =>
             {
                 try { using (var client = new WebClient()) bytes = client.DownloadData(url); }
                 catch (Exception e) { error = e.Message; }
                 done = true;
-            });
+            }) { IsBackground = true }.Start();
         }
 
         public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
