@@ -19,6 +19,8 @@ public class NormalModeTests
             foreach (var viewer in new[] { alice, bob, carol }) viewer.Say("!dance");
             Assert.True(rig.Until(() => rig.Screen.Contains("[screen] NameTag: carol")));
             Assert.Contains("[screen] MidText: 31", rig.Screen);
+            Assert.Contains("[screen] Version: 1.1", rig.Screen);
+            Assert.Contains("[screen] MusicTitle: ♫ Placeholder Band - Silent Track", rig.Screen);
             Assert.True(rig.Until(() => rig.Screen.Contains(" WINS!"), 60000, 0));
             string winner = Regex.Match(rig.Screen, @"MidText: (\w+) WINS!").Groups[1].Value;
             Assert.True(rig.Until(() => alice.Heard("!points " + winner + " 5") && alice.Heard("Follow the channel!")));
