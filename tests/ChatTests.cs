@@ -134,7 +134,7 @@ public class ChatTests
     [Fact]
     public void TheUsersImageAndChatColourGoOnTheModel()
     {
-        var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "kotp-images-" + System.Guid.NewGuid())).FullName;
+        var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "test-images-" + System.Guid.NewGuid())).FullName;
         var image = new byte[] { 137, 80, 78, 71, 1, 2, 3 };
         File.WriteAllBytes(Path.Combine(folder, "vi.png"), image);
         using (var rig = new Rig(images: folder))

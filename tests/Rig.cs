@@ -22,7 +22,7 @@ public sealed class Rig : IDisposable
 
     public Rig(string[] tokens = null, string[] mods = null, string[] subs = null, string advertisement = "", string images = null)
     {
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "kotp-" + Guid.NewGuid()));
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "test-" + Guid.NewGuid()));
         Engine.Reset();
         UnityEngine.Random.InitState(7);
         Chat = new ChatServer(0, tokens ?? new string[0], mods ?? new string[0], subs ?? new string[0]);

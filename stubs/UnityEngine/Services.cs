@@ -36,7 +36,7 @@ namespace UnityEngine
             {
                 var path = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
                 if (string.IsNullOrEmpty(path))
-                    path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "KingOfThePit");
+                    path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "program");
                 Directory.CreateDirectory(path);
                 return path;
             }
