@@ -3,7 +3,7 @@
  * controller. StartFetchingAdvertisement runs a coroutine that requests the message and stores the
  * "message" field of the JSON reply in a private field. ShowAdvertisement waits two seconds and
  * then sends whatever is stored at that moment, so the fetch has to finish within that delay to be
- * used.
+ * used; without a message nothing is sent.
  */
 using UnityEngine;
 using System.Collections;
@@ -60,7 +60,7 @@ public class AdvirtisementFetcher : MonoBehaviour
     IEnumerator DisplayAdvertisementDelayed(ChatBotControll chatBot)
     {
         yield return new WaitForSeconds(2f);
-        if (advertisement != string.Empty)
+        if (!string.IsNullOrEmpty(advertisement))
         {
             chatBot.SendChatMessage(advertisement);
         }

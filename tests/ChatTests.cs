@@ -121,6 +121,9 @@ public class ChatTests
             var controller = Controller(new Config(), new Commands());
             var viewer = rig.Viewer("vi");
             var fetcher = new GameObject("Ads").AddComponent<AdvirtisementFetcher>();
+            fetcher.ShowAdvertisement(controller);
+            float shown = Time.time;
+            Assert.True(rig.Until(() => Time.time - shown > 2.5f, 3000));
             fetcher.StartFetchingAdvertisement("#example_channel");
             Assert.True(rig.Until(() => rig.Screen.Contains("messageFetch.php?channel=example_channel"), 3000));
             Engine.RunUntil(() => false, 30, 5);
@@ -128,6 +131,7 @@ public class ChatTests
             fetcher.ShowAdvertisement(controller);
             Assert.True(rig.Until(() => viewer.Heard(":Follow us!"), 3000));
             Assert.True(Time.time - start >= 2);
+            Assert.Equal(1, viewer.Count("PRIVMSG #example_channel :"));
         }
     }
 
