@@ -57,7 +57,13 @@ public class IRCClient {
 
         connectionState = ConnectionState.CONNECTING;
 
-        client = new TcpClient(server, port);
+        try {
+            client = new TcpClient(server, port);
+        } catch {
+            // An unreachable server leaves the client disconnected, so that Connect can be called again.
+            connectionState = ConnectionState.DISCONNECTED;
+            throw;
+        }
         socket = client.GetStream();
         socketIn = new StreamReader(socket);
         socketOut = new StreamWriter(socket);

@@ -136,6 +136,25 @@ public class ChatTests
     }
 
     [Fact]
+    public void ABotThatFoundTheChatDownConnectsWhenTheNextSceneAsksForIt()
+    {
+        using (var rig = new Rig())
+        {
+            var config = new Config();
+            var controller = Controller(config, new Commands());
+            int port = rig.Chat.Port;
+            rig.Chat.Stop();
+            Assert.True(rig.Until(() => rig.Screen.Contains("Unable to connect"), 3000));
+            var chat = new ChatServer(port, new string[0], new string[0], new string[0]);
+            chat.Start();
+            bool ready = false;
+            controller.SetBotReady(config, () => ready = true);
+            Assert.True(rig.Until(() => ready, 3000));
+            chat.Stop();
+        }
+    }
+
+    [Fact]
     public void TheUsersImageAndChatColourGoOnTheModel()
     {
         var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "test-images-" + System.Guid.NewGuid())).FullName;
