@@ -2,7 +2,7 @@
  * Keeps per-user play and win counts keyed by user name and stores them as JSON in the persistent
  * data folder. Every public method loads the file lazily on first use, and changes stay in memory
  * until Save is called. Save writes through a temp file and swaps it in, keeping the previous file
- * as a backup. Load falls back to that backup when the main file is missing.
+ * as a backup. Load falls back to that backup when the main file is missing or can't be read.
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -129,12 +129,19 @@ public class Highscores
         var json = File.ReadAllText(filename, Encoding.Unicode);
         try
         {
-            // On a parse error the table stays as it was, empty, since Load only runs once.
-            entries = JsonConvert.DeserializeObject<Dictionary<string, Entry>>(json);
+            entries = JsonConvert.DeserializeObject<Dictionary<string, Entry>>(json) ?? throw new JsonReaderException("empty file");
         }
-        catch (JsonReaderException e)
+        catch (JsonException e)
         {
             Debug.LogError("invalid json " + e);
+            // An unreadable file falls back to the backup, so that the next Save keeps its scores;
+            // if the backup can't be read either, the table stays empty.
+            try
+            {
+                if (File.Exists(backupFilename))
+                    entries = JsonConvert.DeserializeObject<Dictionary<string, Entry>>(File.ReadAllText(backupFilename, Encoding.Unicode)) ?? entries;
+            }
+            catch (JsonException) { }
         }
     }
 }

@@ -37,6 +37,28 @@ public class NormalModeTests
     }
 
     [Fact]
+    public void AnUnreadableHighscoresFileFallsBackToTheBackupAndAnEmptyOneToNoScores()
+    {
+        using (new Rig())
+        {
+            var alice = new User(1, "alice", "alice", "#FF0000", false, false, false);
+            var scores = new Highscores();
+            scores.IncrWins(alice);
+            scores.Save();
+            scores.Save();
+            string main = Application.persistentDataPath + "/highscores.json";
+            File.WriteAllText(main, "{\"alice\":{\"us", System.Text.Encoding.Unicode);
+            scores = new Highscores();
+            scores.IncrWins(alice);
+            scores.Save();
+            Assert.Equal(2, new Highscores().GetEntry(alice).wins);
+            File.WriteAllBytes(main, new byte[0]);
+            File.Delete(Application.persistentDataPath + "/highscores-backup.json");
+            Assert.Empty(new Highscores().GetTop10());
+        }
+    }
+
+    [Fact]
     public void ARepeatedSignUpCountsOnceAndBottlesWaitForTheGameAndTheCooldown()
     {
         using (var rig = new Rig())
