@@ -25,7 +25,7 @@ public class Hairstyle : MonoBehaviour
 		}
 		if (style < hairstyles.Length)
 			hairstyles[style].SetActive(true);
-		if( hairColors.Length > 0 )
+		if( hairColors.Length > 0 && style < hairstyles.Length )
 		{
 			int rnd = Random.Range(0, hairColors.Length);
 			Renderer renderer = hairstyles[style].GetComponent<Renderer>();

@@ -15,7 +15,8 @@ public class PlayerMaterialChanger : MonoBehaviour {
         _logoMaterial = _metalHeadRenderer.materials[logoMat];
 
         Color col = Color.gray;
-        ColorUtility.TryParseHtmlString(playerConfig.colorRaw, out col);
+        if (!ColorUtility.TryParseHtmlString(playerConfig.colorRaw, out col))
+            col = Color.gray;
         _shirtMaterial.color = col;
 
         StartCoroutine(LoadTexture(playerConfig.Name, channel));
@@ -27,5 +28,6 @@ public class PlayerMaterialChanger : MonoBehaviour {
         yield return www;
         www.LoadImageIntoTexture(tex);
         _logoMaterial.mainTexture = tex;
+        www.Dispose();
     }
 }

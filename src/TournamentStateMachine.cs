@@ -40,7 +40,7 @@ public class TournamentStateMachine
     public bool IsMaxPlayers()
     {
         bool maxpPlayersReached = false;
-        if (config.MaxPlayers > 2)
+        if (config.MaxPlayers >= 2)
         {
             // Asked before the joining player is counted, so that player counts too.
             maxpPlayersReached = RegisteredPlayers + 1 >= config.MaxPlayers;
