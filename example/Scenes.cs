@@ -17,8 +17,8 @@ public static class Scenes
     public static void Register(string user, string token, string channel, GameMode mode)
     {
         mixer = new AudioMixer { name = "MainMixer" };
-        mixer.SetFloat(Constants.SfxGrouptVolumeParamer, 0);
-        mixer.SetFloat(Constants.MusicGrouptVolumeParamer, 0);
+        mixer.SetFloat(Constants.SfxGroupVolumeParameter, 0);
+        mixer.SetFloat(Constants.MusicGroupVolumeParameter, 0);
         playerPrefab = PlayerPrefab();
         bottlePrefab = Engine.Prefab("Bottle");
         bottlePrefab.layer = LayerMask.NameToLayer("Bottle");

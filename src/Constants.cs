@@ -11,8 +11,8 @@ public class Constants : MonoBehaviour
 	public const string SCENE_MENU = "_Start";
 	public const string SCENE_GAME = "_Game";
 	
-	public const string SfxGrouptVolumeParamer = "SfxVolume";
-	public const string MusicGrouptVolumeParamer= "MusicVolume";
+	public const string SfxGroupVolumeParameter = "SfxVolume";
+	public const string MusicGroupVolumeParameter= "MusicVolume";
 	public const string CustomCommandWinnerPlaceHolder = "{winner}";
 	
 	public const int GAME_RESTART_DELAY = 10;

@@ -38,7 +38,7 @@ public class Game : MonoBehaviour
 	void Awake () 
 	{
 		// Saves the starting SFX mixer volume so OnRestartScene can restore it.
-		_audioMixer.GetFloat(Constants.SfxGrouptVolumeParamer, out sfxVolume);
+		_audioMixer.GetFloat(Constants.SfxGroupVolumeParameter, out sfxVolume);
 	}
 
 	// Update is called once per frame
@@ -78,9 +78,9 @@ public class Game : MonoBehaviour
 		done.Invoke();
 	}
 
-	public void StartGame( Config config, IGameCallbacks callacks )
+	public void StartGame( Config config, IGameCallbacks callbacks )
 	{
-        _callbacks = callacks;
+        _callbacks = callbacks;
 
         stage.StartMosh (config);
 		gameStarted = true;
@@ -156,7 +156,7 @@ public class Game : MonoBehaviour
 		yield return new WaitForSeconds(1);
 		Time.timeScale = 1;
 		
-		_audioMixer.SetFloat(Constants.SfxGrouptVolumeParamer,sfxVolume);
+		_audioMixer.SetFloat(Constants.SfxGroupVolumeParameter,sfxVolume);
 
 		if (onDone != null)
 			onDone();

@@ -184,7 +184,7 @@ public class GameManager : MonoBehaviour, IStateMachineCallbacks, ITorunamentSta
     public void ChatCommandCloseRegistration()
     {
         if (tournament != null)
-            tournament.ChatCommandCloseRegistartion();
+            tournament.ChatCommandCloseRegistration();
         else
             machine.CloseRegistration();
     }

@@ -100,10 +100,10 @@ public class GameStateMachine
 
     public void StartCloseRegistrationTimer()
     {
-        _closeRegistration = _parent.StartCoroutine(RegsitrationTime(31));
+        _closeRegistration = _parent.StartCoroutine(RegistrationTime(31));
     }
 
-    private IEnumerator RegsitrationTime(int time)
+    private IEnumerator RegistrationTime(int time)
     {
         var timeLeft = time;
 

@@ -34,12 +34,12 @@ public class SettingsBulkWhisperMessages : AbstractSettings
         List<string> value = defaultWhisperList;
         string data = PlayerPrefs.GetString(PrefSave, string.Empty);
         if (!string.IsNullOrEmpty(data)){
-            value = SplitByLineEndigs(data);
+            value = SplitByLineEndings(data);
         }
         return value;
     }
 
-    private List<string> SplitByLineEndigs(string data){
+    private List<string> SplitByLineEndings(string data){
         return new List<string>(data.Split(new string[] { "\r\n", "\n", "\r" }, StringSplitOptions.RemoveEmptyEntries));
     }
 }

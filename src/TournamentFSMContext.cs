@@ -435,7 +435,7 @@ public sealed class TournamentFSMContext : statemap.FSMContext
 			protected internal override void Entry(TournamentFSMContext context)
 			{
 				TournamentStateMachine ctxt = context.Owner;
-				ctxt.StopRegsitrationTimer();
+				ctxt.StopRegistrationTimer();
 				ctxt.OnPrepareTournament();
 				return;
 			}

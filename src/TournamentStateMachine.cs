@@ -39,13 +39,13 @@ public class TournamentStateMachine
 
     public bool IsMaxPlayers()
     {
-        bool maxpPlayersReached = false;
+        bool maxPlayersReached = false;
         if (config.MaxPlayers >= 2)
         {
             // Asked before the joining player is counted, so that player counts too.
-            maxpPlayersReached = RegisteredPlayers + 1 >= config.MaxPlayers;
+            maxPlayersReached = RegisteredPlayers + 1 >= config.MaxPlayers;
         }
-        return maxpPlayersReached;
+        return maxPlayersReached;
     }
 
     public bool IsTheTournamentOver()
@@ -175,7 +175,7 @@ public class TournamentStateMachine
         OnDone();
     }
 
-    public void StopRegsitrationTimer()
+    public void StopRegistrationTimer()
     {
         if (_closeRegistration != null)
         {
@@ -274,7 +274,7 @@ public class TournamentStateMachine
         _fsm.OnTournamentResetDone();
     }
 
-    internal void ChatCommandCloseRegistartion()
+    internal void ChatCommandCloseRegistration()
     {
         _fsm.OnChatCommandCloseRegistration();
     }

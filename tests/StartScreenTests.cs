@@ -30,7 +30,7 @@ public class StartScreenTests
             Assert.Equal("5", GameObject.Find("MaxPlayersInput").GetComponent<InputField>().text);
             Assert.Equal(3, GameObject.Find("RegistrationTimeSlider").GetComponent<Slider>().value);
             float volume;
-            Object.FindObjectOfType<SettingsMusic>()._mainMixer.GetFloat(Constants.MusicGrouptVolumeParamer, out volume);
+            Object.FindObjectOfType<SettingsMusic>()._mainMixer.GetFloat(Constants.MusicGroupVolumeParameter, out volume);
             Assert.Equal(-80, volume);
         }
     }
