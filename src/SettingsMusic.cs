@@ -18,7 +18,7 @@ public class SettingsMusic : AbstractSettings
 
     public override void Operate()
     {
-        _mainMixer.SetFloat("MusicVolume", GetValue());
+        _mainMixer.SetFloat(Constants.MusicGroupVolumeParameter, GetValue());
     }
 
     public override void Save()

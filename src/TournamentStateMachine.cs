@@ -10,7 +10,7 @@ public class TournamentStateMachine
 
     public int Players;
     public Config config;
-    private int _registrationTime = 30;
+    private int _registrationTime = Constants.REGISTRATION_TIME;
     private TournamentFSMContext _fsm;
 
     private ITorunamentStateMachineCallbacks _callbacks;
@@ -143,7 +143,7 @@ public class TournamentStateMachine
 
     public void StartRestartGameTimer()
     {
-        _parent.StartCoroutine(Timer(10, () =>
+        _parent.StartCoroutine(Timer(Constants.GAME_RESTART_DELAY, () =>
         {
             _fsm.RestartGame(); // TournamentOver or Scene reload
             
@@ -233,7 +233,7 @@ public class TournamentStateMachine
     internal void OnReadyToLoadScene()
     {
         SceneManager.sceneLoaded += OnGameSceneLoaded;
-        SceneManager.LoadSceneAsync("_Game");
+        SceneManager.LoadSceneAsync(Constants.SCENE_GAME);
     }
 
     private void OnGameSceneLoaded(Scene arg0, LoadSceneMode arg1)
@@ -263,7 +263,7 @@ public class TournamentStateMachine
 
     public void StartRestartTournamentTimer()
     {
-        _parent.StartCoroutine(Timer(10, () =>
+        _parent.StartCoroutine(Timer(Constants.GAME_RESTART_DELAY, () =>
         {
             _callbacks.OnResetTournament();
         }, null));
