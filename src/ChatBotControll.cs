@@ -40,9 +40,7 @@ public class ChatBotControll : MonoBehaviour
 	{
 		// Wraps the chat user and beer count in a PlayerConfig, which copies name, color and
 		// mod/owner flags from the user.
-		PlayerConfig figter = new PlayerConfig(user, beers);
-
-		chatCommands.ChatCommandAddPlayer (figter);
+		chatCommands.ChatCommandAddPlayer (new PlayerConfig(user, beers));
 	}
 
 	public void SetBotReady(Config config, UnityAction action)

@@ -112,7 +112,7 @@ public class Game : MonoBehaviour
 
 		Vector3 direction = offset - origin;
 
-		GameObject bottle = Instantiate (bottlePrefab, origin, Quaternion.identity) as GameObject;
+		GameObject bottle = Instantiate (bottlePrefab, origin, Quaternion.identity);
 		// The force scales with the vector to the target, so farther throws get a stronger push.
 		bottle.GetComponent<Rigidbody> ().AddForce (direction * 17);
 		thrownBottles++;

@@ -24,8 +24,7 @@ public class MusicManager : MonoBehaviour {
 
     private AudioClip GetRandomClip() {
         AudioClip[] possibleClips = Resources.LoadAll<AudioClip>("Tracks");
-        AudioClip randomClip = possibleClips[Random.Range(0, possibleClips.Length)];
-        return randomClip;
+        return possibleClips[Random.Range(0, possibleClips.Length)];
     }
 
     internal void PlayClip(AudioClip silentMovieMusic) {

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 public class Test : MonoBehaviour {
@@ -32,12 +31,12 @@ public class Test : MonoBehaviour {
             bot.Disconnect();
         });
 
-        bot.commands["help"] = (System.Action<User, List<string>>) ((user, args) => {
+        bot.commands["help"] = (user, args) => {
             bot.Say("[BotTest] help bla");
-        });
-        bot.commands["hdm"] = (System.Action<User, List<string>>)((user, args) => {
+        };
+        bot.commands["hdm"] = (user, args) => {
             bot.Say("[BotTest] hdm bla");
-        });
+        };
     }
 
 
